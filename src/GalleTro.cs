@@ -224,6 +224,13 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
             set { pCrossedLineDownColor = value; }
         }
 
+        [Browsable(false)]
+        public string pCrossedLineDownColorSerialize
+        {
+            get { return Gui.Serialize.BrushToString(pCrossedLineDownColor); }
+            set { pCrossedLineDownColor = Gui.Serialize.StringToBrush(value); }
+        }
+
         private int nCrossoverLineWidth = 1;
 
         [Display(ResourceType = typeof(Custom.Resource), Name = "Momentum Line Width", GroupName = "Momentum", Order = 4)]
@@ -1436,6 +1443,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
             else if (State == State.Configure)
             {
                 ((Stroke)Plots[4]).Width = nCrossoverLineWidth;
+                ((Stroke)Plots[4]).DashStyleHelper = eMomentumLineStyle;
                 ((Stroke)Plots[2]).Width = nAlligatorSpreadLineWidth;
 
                 if (bDisplayAlligatorSpread)
@@ -2081,20 +2089,11 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
             {
                 subtractADVDECL[0] = Closes[1][0] - Closes[2][0];
                 // When bUseOilChart is true, the chart is not CL and the line is used as is. On a
-                // CL chart the sign is flipped. The panel flag is updated only in this branch, so
-                // on a CL chart it keeps its last value.
+                // CL chart the sign is flipped.
                 if (bUseOilChart)
                 {
                     BuySellLine[0] = EMA(subtractADVDECL, nBuySellActivatorFastPeriod)[0] - EMA(subtractADVDECL, nBuySellActivatorSlowPeriod)[0];
                     Spread1[0] = BuySellLine[0] * dBuySellMultiplier;
-                    if (Spread1[0] > 0)
-                    {
-                        bBuySellActivatorBuySell = true;
-                    }
-                    else
-                    {
-                        bBuySellActivatorBuySell = false;
-                    }
 
                     if (bDisplayBuySellLine)
                     {
@@ -2133,6 +2132,14 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                     }
                 }
 
+                if (Spread1[0] > 0)
+                {
+                    bBuySellActivatorBuySell = true;
+                }
+                else
+                {
+                    bBuySellActivatorBuySell = false;
+                }
 
 
                 // Each flag is set once per direction, and the hit count is reset to 0 at the same
