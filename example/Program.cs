@@ -25,6 +25,7 @@ namespace GalleTroExample
         /// Arguments: the chart instrument's full name, such as "ES 03-20", and the folder of bar
         /// files, one ROOT.csv a root with lines "yyyy-MM-dd HH:mm,open,high,low,close,volume".
         /// </summary>
+        [STAThread]
         private static void Main(string[] args)
         {
             Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
