@@ -3,9 +3,11 @@
 // PNG and prints what it computed. It runs on Windows, where WPF and Direct2D are.
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using NinjaTrader.Cbi;
 using NinjaTrader.Data;
@@ -24,6 +26,7 @@ namespace GalleTroExample
         /// <summary>
         /// Arguments: the chart instrument's full name, such as "ES 03-20", and the folder of bar
         /// files, one ROOT.csv a root with lines "yyyy-MM-dd HH:mm,open,high,low,close,volume".
+        /// Then any number of settings, Name=value, Name a public property of the indicator.
         /// </summary>
         [STAThread]
         private static void Main(string[] args)
@@ -38,6 +41,12 @@ namespace GalleTroExample
             indicator.ChartPanel = new ChartPanel { X = 0, Y = 0, W = 720, H = 300 };
 
             indicator.SetState(State.SetDefaults);
+            // The user's choices are applied after the defaults, each through its type's converter.
+            foreach (string[] sSetting in args.Skip(2).Select(sArgument => sArgument.Split(new[] { '=' }, 2)))
+            {
+                PropertyInfo property = typeof(GalleTro).GetProperty(sSetting[0]);
+                property.SetValue(indicator, TypeDescriptor.GetConverter(property.PropertyType).ConvertFromInvariantString(sSetting[1]));
+            }
             indicator.SetState(State.Configure);
 
             // The second contract's name comes from its next expiry, so only its root picks the file.

@@ -17,7 +17,9 @@ namespace NinjaTrader.Cbi
         {
             { "CL", new MasterInstrument(0.01, 1) },
             { "ES", new MasterInstrument(0.25, 3) },
-            { "NQ", new MasterInstrument(0.25, 3) }
+            { "NQ", new MasterInstrument(0.25, 3) },
+            { "NG", new MasterInstrument(0.001, 1) },
+            { "6E", new MasterInstrument(0.00005, 3) }
         };
 
         public string FullName { get; private set; }
