@@ -1911,11 +1911,11 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                 }
 
                 // This also runs for the secondary series. CallBuySellActivator checks
-                // BarsInProgress itself.
+                // BarsInProgress itself, and so do the direction signals.
                 CallBuySellActivator();
 
                 // direction signals
-                if (SCCI[1] < sDirectionMomentumLineSeries[0] - 50 && SCCI[0] > sDirectionMomentumLineSeries[0] - 50)
+                if (BarsInProgress == 0 && SCCI[1] < sDirectionMomentumLineSeries[0] - 50 && SCCI[0] > sDirectionMomentumLineSeries[0] - 50)
                 {
                     // if momentum is up go long
                     if (bCrossedUp)
@@ -1931,7 +1931,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                         }
                     }
                 }
-                else if (SCCI[1] > sDirectionMomentumLineSeries[0] - 50 && SCCI[0] < sDirectionMomentumLineSeries[0] - 50)
+                else if (BarsInProgress == 0 && SCCI[1] > sDirectionMomentumLineSeries[0] - 50 && SCCI[0] < sDirectionMomentumLineSeries[0] - 50)
                 {
                     // if momentum is down go short
                     if (bCrossedDown)
@@ -2083,9 +2083,9 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
         /// </summary>
         public void CallBuySellActivator()
         {
-            // The guard requires the primary series and at least 20 bars. On those calls Closes[1]
-            // and Closes[2] hold the latest values of the secondary series.
-            if (IsFirstTickOfBar && BarsInProgress == 0 && CurrentBars[0] >= 20)
+            // The guard requires the primary series, at least 20 bars and a bar on each secondary
+            // series. On those calls Closes[1] and Closes[2] hold their latest values.
+            if (IsFirstTickOfBar && BarsInProgress == 0 && CurrentBars[0] >= 20 && CurrentBars[1] >= 0 && CurrentBars[2] >= 0)
             {
                 subtractADVDECL[0] = Closes[1][0] - Closes[2][0];
                 // When bUseOilChart is true, the chart is not CL and the line is used as is. On a
