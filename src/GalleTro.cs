@@ -95,7 +95,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
         private double dUpperCrossoverLine;
         private double dLowerCrossoverLine;
 
-        private bool bMomementumUp;
+        private bool bMomentumUp;
         private bool bMomentumDown;
 
         private class DXMediaMap
@@ -116,7 +116,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
         private bool bCondition1;
 
         private bool bSuperTrendNeutral;
-        private bool bSuperTrendAggresive;
+        private bool bSuperTrendAggressive;
         private bool bCondition4;
 
         private ABC123VolumeProfileBar VolumeProfileBar;
@@ -178,14 +178,14 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
             set { bDisplayMomentumLine = value; }
         }
 
-        private int nMomentumumPeriod = 20;
+        private int nMomentumPeriod = 20;
 
         [Display(Name = "Momentum Period", Description = "", Order = 1, GroupName = "Momentum")]
         [Range(1, int.MaxValue)]
         public int MomentumumPeriod
         {
-            get { return nMomentumumPeriod; }
-            set { nMomentumumPeriod = value; }
+            get { return nMomentumPeriod; }
+            set { nMomentumPeriod = value; }
         }
 
         private bool bDisplayVerticalLine;
@@ -823,21 +823,21 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
             set { bDisplayCandleColors = value; }
         }
 
-        private Brush pUptTrendCandleColor = Brushes.Green;
+        private Brush pUpTrendCandleColor = Brushes.Green;
 
         [XmlIgnore]
         [Display(ResourceType = typeof(Custom.Resource), Name = "Up Trend Candle Color", GroupName = "Candle", Order = 1)]
         public Brush UptTrendCandleColor
         {
-            get { return pUptTrendCandleColor; }
-            set { pUptTrendCandleColor = value; }
+            get { return pUpTrendCandleColor; }
+            set { pUpTrendCandleColor = value; }
         }
 
         [Browsable(false)]
         public string UptTrendCandleColorSerialize
         {
-            get { return Gui.Serialize.BrushToString(pUptTrendCandleColor); }
-            set { pUptTrendCandleColor = Gui.Serialize.StringToBrush(value); }
+            get { return Gui.Serialize.BrushToString(pUpTrendCandleColor); }
+            set { pUpTrendCandleColor = Gui.Serialize.StringToBrush(value); }
         }
 
         private Brush pDownTrendCandleColor = Brushes.Red;
@@ -892,14 +892,14 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
             set { pFallingTrendColor = Gui.Serialize.StringToBrush(value); }
         }
 
-        private Brush pRisingTrendlColor = Brushes.Green;
+        private Brush pRisingTrendColor = Brushes.Green;
 
         [XmlIgnore]
         [Display(ResourceType = typeof(Custom.Resource), Name = "Strong up Trend Color", GroupName = "Trend", Order = 3)]
         public Brush RisingTrendlColor
         {
-            get { return pRisingTrendlColor; }
-            set { pRisingTrendlColor = value; }
+            get { return pRisingTrendColor; }
+            set { pRisingTrendColor = value; }
         }
 
         private Brush pMidTrendColor = Brushes.Yellow;
@@ -936,21 +936,21 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
             set { pFallingDownTrendColor = Gui.Serialize.StringToBrush(value); }
         }
 
-        private Brush pRisingDownTrendlColor = Brushes.Olive;
+        private Brush pRisingDownTrendColor = Brushes.Olive;
 
         [XmlIgnore]
         [Display(ResourceType = typeof(Custom.Resource), Name = "Strong  Down Trend Color", GroupName = "Trend", Order = 6)]
         public Brush RisingDownTrendlColor
         {
-            get { return pRisingDownTrendlColor; }
-            set { pRisingDownTrendlColor = value; }
+            get { return pRisingDownTrendColor; }
+            set { pRisingDownTrendColor = value; }
         }
 
         [Browsable(false)]
         public string pRisingDownTrendlColorSerialize
         {
-            get { return Gui.Serialize.BrushToString(pRisingDownTrendlColor); }
-            set { pRisingDownTrendlColor = Gui.Serialize.StringToBrush(value); }
+            get { return Gui.Serialize.BrushToString(pRisingDownTrendColor); }
+            set { pRisingDownTrendColor = Gui.Serialize.StringToBrush(value); }
         }
 
         private Brush pMidDownTrendColor = Brushes.Orange;
@@ -973,8 +973,8 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
         [Browsable(false)]
         public string RisingTrendlColorSerialize
         {
-            get { return Gui.Serialize.BrushToString(pRisingTrendlColor); }
-            set { pRisingTrendlColor = Gui.Serialize.StringToBrush(value); }
+            get { return Gui.Serialize.BrushToString(pRisingTrendColor); }
+            set { pRisingTrendColor = Gui.Serialize.StringToBrush(value); }
         }
 
         [Display(ResourceType = typeof(Custom.Resource), Name = "Display Volume", GroupName = "Volume Profile", Order = -1)]
@@ -1520,7 +1520,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
             {
                 // Middle is built from this: a MACD(12,26,9) smoothed by an SMA over the momentum
                 // period, then multiplied by 5.
-                sma = SMA(MACD(12, 26, 9), nMomentumumPeriod);
+                sma = SMA(MACD(12, 26, 9), nMomentumPeriod);
                 SATR = ATR(4);
                 SCCI = CCI(14);
                 dEMASeries = EMA(800);
@@ -1979,7 +1979,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                         // unchanged.
                         if (MajorTrend[0] > 0 && MajorTrend[0] > dUpperCrossoverLine)
                         {
-                            CandleOutlineBrushes[0] = pUptTrendCandleColor;
+                            CandleOutlineBrushes[0] = pUpTrendCandleColor;
                         }
                         else if (MajorTrend[0] > 0 && MajorTrend[0] < dUpperCrossoverLine)
                         {
@@ -2028,8 +2028,8 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                             // show only when neutral is false, and aggressive then chooses between
                             // up and down.
                             bSuperTrendNeutral = false;
-                            bSuperTrendAggresive = true;
-                            PlotBrushes[5][0] = pRisingTrendlColor;
+                            bSuperTrendAggressive = true;
+                            PlotBrushes[5][0] = pRisingTrendColor;
                             if (!bStrongUp)
                             {
                                 DrawOnPricePanel = true;
@@ -2050,8 +2050,8 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                         else if (dAngle < -20)
                         {
                             bSuperTrendNeutral = false;
-                            bSuperTrendAggresive = false;
-                            PlotBrushes[5][0] = pRisingDownTrendlColor;
+                            bSuperTrendAggressive = false;
+                            PlotBrushes[5][0] = pRisingDownTrendColor;
                             if (bStrongUp)
                             {
                                 DrawOnPricePanel = true;
@@ -2243,7 +2243,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                 {
                     RenderTarget.FillRectangle(rectSuperTrend, dxmBrushes["pSuperTrendAverageStrength"].DxBrush);
                 }
-                else if (bSuperTrendAggresive)
+                else if (bSuperTrendAggressive)
                 {
                     RenderTarget.FillRectangle(rectSuperTrend, dxmBrushes["pSuperTrendUpStrong"].DxBrush);
 
@@ -2340,11 +2340,11 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
             float k3 = (py4 - py3);
             float k4 = (px4 - px3);
 
-            float denumenator = k1 * k4 - k2 * k3;
+            float denominator = k1 * k4 - k2 * k3;
             // Example: p1(0,0), p2(10,10), p3(0,10), p4(10,0) give k1 10, k2 10, k3 -10, k4 10.
             // The denominator is 100+100 = 200 and ua = (0 + 10*10)/200 = 0.5, so the point is
             // (5,5).
-            float ua = ((px1 - px3) * k3 + (py3 - py1) * k4) / denumenator;
+            float ua = ((px1 - px3) * k3 + (py3 - py1) * k4) / denominator;
 
             intersection = new SharpDX.Vector2(px1 + (px2 - px1) * ua, py1 + (py2 - py1) * ua);
             return intersection;
