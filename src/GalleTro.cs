@@ -80,14 +80,14 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
         #region Variables
 
         private double dAskPrice;
-        private Int64 dAskVolume;
+        private Int64 lAskVolume;
         private double dBidPrice;
-        private Int64 dBidVolume;
+        private Int64 lBidVolume;
         private double dLastPrice;
 
-        private long bFinalBidPrice;
-        private long bFinalAskPrice;
-        private long bMaxVolumePrice;
+        private long lFinalBidPrice;
+        private long lFinalAskPrice;
+        private long lMaxVolumePrice;
         private int nLocation;
 
         private double dWisemanTeeth;
@@ -129,7 +129,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
         private SMA sma;
         private ATR SATR;
         private CCI SCCI;
-        private EMA dEMASeries;
+        private EMA sEMASeries;
         private WisemanAlligator Wise;
         private NinjaTrader.NinjaScript.Series<double> BuySellLine;
         private NinjaTrader.NinjaScript.Series<double> subtractADVDECL;
@@ -469,38 +469,38 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
             set { pWilliamsHighMaxEnergyColor = Gui.Serialize.StringToBrush(value); }
         }
 
-        private Brush eWilliamsMaxRangeColor = Brushes.White;
+        private Brush pWilliamsMaxRangeColor = Brushes.White;
 
         [XmlIgnore]
         [Display(Name = "Max Range Color", Description = "", GroupName = "Oscillator", Order = 3)]
         public Brush WilliamsMaxRangeColor
         {
-            get { return eWilliamsMaxRangeColor; }
-            set { eWilliamsMaxRangeColor = value; }
+            get { return pWilliamsMaxRangeColor; }
+            set { pWilliamsMaxRangeColor = value; }
         }
 
         [Browsable(false)]
         public string WilliamsMaxRangeColorSerialize
         {
-            get { return Gui.Serialize.BrushToString(eWilliamsMaxRangeColor); }
-            set { eWilliamsMaxRangeColor = Gui.Serialize.StringToBrush(value); }
+            get { return Gui.Serialize.BrushToString(pWilliamsMaxRangeColor); }
+            set { pWilliamsMaxRangeColor = Gui.Serialize.StringToBrush(value); }
         }
 
-        private Brush ePreviousWilliamsMaxRangeColor = Brushes.Orange;
+        private Brush pPreviousWilliamsMaxRangeColor = Brushes.Orange;
 
         [XmlIgnore]
         [Display(Name = "Previous Max Range Color", Description = "", GroupName = "Oscillator", Order = 4)]
         public Brush PreviousWilliamsMaxRangeColor
         {
-            get { return ePreviousWilliamsMaxRangeColor; }
-            set { ePreviousWilliamsMaxRangeColor = value; }
+            get { return pPreviousWilliamsMaxRangeColor; }
+            set { pPreviousWilliamsMaxRangeColor = value; }
         }
 
         [Browsable(false)]
         public string ePreviousWilliamsMaxRangeColorSerialize
         {
-            get { return Gui.Serialize.BrushToString(ePreviousWilliamsMaxRangeColor); }
-            set { ePreviousWilliamsMaxRangeColor = Gui.Serialize.StringToBrush(value); }
+            get { return Gui.Serialize.BrushToString(pPreviousWilliamsMaxRangeColor); }
+            set { pPreviousWilliamsMaxRangeColor = Gui.Serialize.StringToBrush(value); }
         }
 
 
@@ -531,21 +531,21 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
             set { nTickRange = Math.Max(1, value); }
         }
 
-        private Brush eExtremeRangeColor = Brushes.Red;
+        private Brush pExtremeRangeColor = Brushes.Red;
 
         [XmlIgnore]
         [Display(Name = "Extreme Range Color", Description = "", GroupName = "Tick Range", Order = 2)]
         public Brush ExtremeRangeColor
         {
-            get { return eExtremeRangeColor; }
-            set { eExtremeRangeColor = value; }
+            get { return pExtremeRangeColor; }
+            set { pExtremeRangeColor = value; }
         }
 
         [Browsable(false)]
         public string eExtremeRangeColorSerialize
         {
-            get { return Gui.Serialize.BrushToString(eExtremeRangeColor); }
-            set { eExtremeRangeColor = Gui.Serialize.StringToBrush(value); }
+            get { return Gui.Serialize.BrushToString(pExtremeRangeColor); }
+            set { pExtremeRangeColor = Gui.Serialize.StringToBrush(value); }
         }
 
 
@@ -704,38 +704,38 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
             set { bDisplayBuySellLine = value; }
         }
 
-        private Brush pbBuySellActivatorBuyColor = Brushes.Green;
+        private Brush pBuySellActivatorBuyColor = Brushes.Green;
 
         [XmlIgnore]
         [Display(ResourceType = typeof(Custom.Resource), Name = "Buy Color", GroupName = "Buy Sell Activator", Order = 3)]
         public Brush bBuySellActivatorBuyColor
         {
-            get { return pbBuySellActivatorBuyColor; }
-            set { pbBuySellActivatorBuyColor = value; }
+            get { return pBuySellActivatorBuyColor; }
+            set { pBuySellActivatorBuyColor = value; }
         }
 
         [Browsable(false)]
         public string pbBuySellActivatorBuyColorSerialize
         {
-            get { return Gui.Serialize.BrushToString(pbBuySellActivatorBuyColor); }
-            set { pbBuySellActivatorBuyColor = Gui.Serialize.StringToBrush(value); }
+            get { return Gui.Serialize.BrushToString(pBuySellActivatorBuyColor); }
+            set { pBuySellActivatorBuyColor = Gui.Serialize.StringToBrush(value); }
         }
 
-        private Brush pbBuySellActivatorSellColor = Brushes.Red;
+        private Brush pBuySellActivatorSellColor = Brushes.Red;
 
         [XmlIgnore]
         [Display(ResourceType = typeof(Custom.Resource), Name = "Sell Color", GroupName = "Buy Sell Activator", Order = 4)]
         public Brush bBuySellActivatorSellColor
         {
-            get { return pbBuySellActivatorSellColor; }
-            set { pbBuySellActivatorSellColor = value; }
+            get { return pBuySellActivatorSellColor; }
+            set { pBuySellActivatorSellColor = value; }
         }
 
         [Browsable(false)]
         public string pbBuySellActivatorSellColorSerialize
         {
-            get { return Gui.Serialize.BrushToString(pbBuySellActivatorSellColor); }
-            set { pbBuySellActivatorSellColor = Gui.Serialize.StringToBrush(value); }
+            get { return Gui.Serialize.BrushToString(pBuySellActivatorSellColor); }
+            set { pBuySellActivatorSellColor = Gui.Serialize.StringToBrush(value); }
         }
 
         private bool bUseBuySellActivationSoundAlert = true;
@@ -771,21 +771,21 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
 
         private bool bDisplayVolume;
 
-        private Brush bVolumeBarColor = Brushes.Orange;
+        private Brush pVolumeBarColor = Brushes.Orange;
 
         [XmlIgnore]
         [Display(Name = "Volume Bar Color", Description = "", GroupName = "Volume", Order = 6)]
         public Brush VolumeBarColor
         {
-            get { return bVolumeBarColor; }
-            set { bVolumeBarColor = value; }
+            get { return pVolumeBarColor; }
+            set { pVolumeBarColor = value; }
         }
 
         [Browsable(false)]
         public string bVolumeBarColorSerialize
         {
-            get { return Gui.Serialize.BrushToString(bVolumeBarColor); }
-            set { bVolumeBarColor = Gui.Serialize.StringToBrush(value); }
+            get { return Gui.Serialize.BrushToString(pVolumeBarColor); }
+            set { pVolumeBarColor = Gui.Serialize.StringToBrush(value); }
         }
 
 
@@ -1421,7 +1421,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                 // This plot is added after Middle and MajorTrend, so Values indexes 0 to 5 stay
                 // fixed. Plots[4] is Middle and Plots[5] is MajorTrend, the horizontal line is not
                 // counted among the plots, and the property getters rely on that order.
-                AddPlot(new Stroke(bVolumeBarColor, DashStyleHelper.Solid, nVolumeBarWidth), PlotStyle.Square, "ClusterPrice");
+                AddPlot(new Stroke(pVolumeBarColor, DashStyleHelper.Solid, nVolumeBarWidth), PlotStyle.Square, "ClusterPrice");
 
                 eWisemanEMA = eWilliamsEMA8001.WISE;
                 bAdjustBarMargins = false;
@@ -1523,7 +1523,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                 sma = SMA(MACD(12, 26, 9), nMomentumPeriod);
                 SATR = ATR(4);
                 SCCI = CCI(14);
-                dEMASeries = EMA(800);
+                sEMASeries = EMA(800);
                 Wise = WisemanAlligator(13, 8, 5, 8, 5, 3);
                 subtractADVDECL = new NinjaTrader.NinjaScript.Series<double>(this);
                 BuySellLine = new NinjaTrader.NinjaScript.Series<double>(this);
@@ -1589,14 +1589,14 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                     // keeps its previous value.
                     if (eWisemanEMA == eWilliamsEMA8001.INSTITUTION)
                     {
-                        if (Low[0] < dEMASeries[0])
+                        if (Low[0] < sEMASeries[0])
                         {
-                            Spread[0] = High[0] - dEMASeries[0];
+                            Spread[0] = High[0] - sEMASeries[0];
                         }
 
-                        if (High[0] > dEMASeries[0])
+                        if (High[0] > sEMASeries[0])
                         {
-                            Spread[0] = Low[0] - dEMASeries[0];
+                            Spread[0] = Low[0] - sEMASeries[0];
                         }
                     }
 
@@ -1618,7 +1618,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                     // as a new peak. The shared tag means each drawing replaces the previous one.
                     if (Range1[0] > 0 && Range1[1] < 0)
                     {
-                        Draw.HorizontalLine(this, "LowerLastRangeLine", dBarHeight, ePreviousWilliamsMaxRangeColor, DashStyleHelper.Solid, nPreviousWilliamsLineWidth, false);
+                        Draw.HorizontalLine(this, "LowerLastRangeLine", dBarHeight, pPreviousWilliamsMaxRangeColor, DashStyleHelper.Solid, nPreviousWilliamsLineWidth, false);
                         nCurrentBar = CurrentBar;
                         nCurrentVerticalBar = CurrentBar;
                         dBarHeight = 0;
@@ -1626,7 +1626,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
 
                     if (Range1[0] < 0 && Range1[1] > 0)
                     {
-                        Draw.HorizontalLine(this, "UpperLastRangeLine", dBarHeight, ePreviousWilliamsMaxRangeColor, DashStyleHelper.Solid, nPreviousWilliamsLineWidth, false);
+                        Draw.HorizontalLine(this, "UpperLastRangeLine", dBarHeight, pPreviousWilliamsMaxRangeColor, DashStyleHelper.Solid, nPreviousWilliamsLineWidth, false);
                         nCurrentBar = CurrentBar;
                         nCurrentVerticalBar = CurrentBar;
                         dBarHeight = 0;
@@ -1664,7 +1664,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                             // The second assignment overwrites the first, so the peak bar ends up
                             // in the max-range colour.
                             PlotBrushes[0][0] = pWilliamsUpColor;
-                            PlotBrushes[0][0] = eWilliamsMaxRangeColor;
+                            PlotBrushes[0][0] = pWilliamsMaxRangeColor;
 
                             if (bDisplayPeakLines)
                             {
@@ -1675,10 +1675,10 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                                 // The tag uses the bar of the last crossing. Every later peak in
                                 // the same swing therefore moves one vertical line instead of
                                 // adding more lines.
-                                Draw.VerticalLine(this, "WillVert" + nCurrentVerticalBar.ToString(), Time[0], eWilliamsMaxRangeColor);
+                                Draw.VerticalLine(this, "WillVert" + nCurrentVerticalBar.ToString(), Time[0], pWilliamsMaxRangeColor);
                                 DrawOnPricePanel = false;
                             }
-                            Draw.HorizontalLine(this, "UpperRangeLine", dBarHeight, eWilliamsMaxRangeColor, DashStyleHelper.Solid, nPreviousWilliamsLineWidth, false);
+                            Draw.HorizontalLine(this, "UpperRangeLine", dBarHeight, pWilliamsMaxRangeColor, DashStyleHelper.Solid, nPreviousWilliamsLineWidth, false);
                             dUpperCrossoverLine = dBarHeight;
                             nCurrentBar = CurrentBar;
                         }
@@ -1740,16 +1740,16 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                                 bCCIBox1Color = false;
                             }
 
-                            PlotBrushes[0][0] = eWilliamsMaxRangeColor;
+                            PlotBrushes[0][0] = pWilliamsMaxRangeColor;
 
                             nCurrentBar = CurrentBar;
                             if (bDisplayPeakLines)
                             {
                                 DrawOnPricePanel = true;
-                                Draw.VerticalLine(this, "WillVert" + nCurrentVerticalBar.ToString(), Time[0], eWilliamsMaxRangeColor);
+                                Draw.VerticalLine(this, "WillVert" + nCurrentVerticalBar.ToString(), Time[0], pWilliamsMaxRangeColor);
                                 DrawOnPricePanel = false;
                             }
-                            Draw.HorizontalLine(this, "LowerRangeLine", dBarHeight, eWilliamsMaxRangeColor, DashStyleHelper.Solid, nPreviousWilliamsLineWidth, false);
+                            Draw.HorizontalLine(this, "LowerRangeLine", dBarHeight, pWilliamsMaxRangeColor, DashStyleHelper.Solid, nPreviousWilliamsLineWidth, false);
                             dLowerCrossoverLine = dBarHeight;
                         }
                         else
@@ -1872,7 +1872,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                         // set in falling order.
                         if (SATR[0] / TickSize > nTickRange)
                         {
-                            BackBrush = eExtremeRangeColor;
+                            BackBrush = pExtremeRangeColor;
 
                         }
                         else if (SATR[0] / TickSize > nTickRange1)
@@ -2099,11 +2099,11 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                     {
                         if (Spread1[0] > 0)
                         {
-                            PlotBrushes[3][0] = pbBuySellActivatorBuyColor;
+                            PlotBrushes[3][0] = pBuySellActivatorBuyColor;
                         }
                         else
                         {
-                            PlotBrushes[3][0] = pbBuySellActivatorSellColor;
+                            PlotBrushes[3][0] = pBuySellActivatorSellColor;
                         }
                     }
                     else
@@ -2119,11 +2119,11 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                     {
                         if (Spread1[0] > 0)
                         {
-                            PlotBrushes[3][0] = pbBuySellActivatorBuyColor;
+                            PlotBrushes[3][0] = pBuySellActivatorBuyColor;
                         }
                         else
                         {
-                            PlotBrushes[3][0] = pbBuySellActivatorSellColor;
+                            PlotBrushes[3][0] = pBuySellActivatorSellColor;
                         }
                     }
                     else
@@ -2168,7 +2168,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                 {
                     if (bBuySellActivatorDisplayDiamond)
                     {
-                        Draw.Diamond(this, ("BSACT" + CurrentBar.ToString()), false, Time[0], High[0] + (1 * TickSize), pbBuySellActivatorSellColor, true);
+                        Draw.Diamond(this, ("BSACT" + CurrentBar.ToString()), false, Time[0], High[0] + (1 * TickSize), pBuySellActivatorSellColor, true);
                     }
                     nBuySellActivatorHitCount = nBuySellActivatorHitCount + 1;
                     if (bUseBuySellActivationSoundAlert)
@@ -2182,7 +2182,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                 {
                     if (bBuySellActivatorDisplayDiamond)
                     {
-                        Draw.Diamond(this, ("BSACT" + CurrentBar.ToString()), false, Time[0], Low[0] - (1 * TickSize), pbBuySellActivatorBuyColor, true);
+                        Draw.Diamond(this, ("BSACT" + CurrentBar.ToString()), false, Time[0], Low[0] - (1 * TickSize), pBuySellActivatorBuyColor, true);
                     }
                     nBuySellActivatorHitCount = nBuySellActivatorHitCount + 1;
                     if (bUseBuySellActivationSoundAlert)
