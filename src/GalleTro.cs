@@ -132,7 +132,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
         private EMA sEMASeries;
         private WisemanAlligator Wise;
         private NinjaTrader.NinjaScript.Series<double> BuySellLine;
-        private NinjaTrader.NinjaScript.Series<double> subtractADVDECL;
+        private NinjaTrader.NinjaScript.Series<double> CloseDifference;
         private bool bUseOilChart;
         private bool bCrossedUp = true;
         private bool bCrossedDown;
@@ -522,13 +522,13 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
             set { bDisplayBackgroundOfTickRange = value; }
         }
 
-        private int nTickRange = 50;
+        private int nExtremeTickRange = 50;
 
         [Display(Name = "Extreme Tick Range", Order = 1, GroupName = "Tick Range")]
         public int TickRange
         {
-            get { return nTickRange; }
-            set { nTickRange = Math.Max(1, value); }
+            get { return nExtremeTickRange; }
+            set { nExtremeTickRange = Math.Max(1, value); }
         }
 
         private Brush pExtremeRangeColor = Brushes.Red;
@@ -549,13 +549,13 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
         }
 
 
-        private int nTickRange1 = 40;
+        private int nWarningTickRange = 40;
 
         [Display(Name = "Warning Tick Range", Order = 3, GroupName = "Tick Range")]
         public int TickRange1
         {
-            get { return nTickRange1; }
-            set { nTickRange1 = Math.Max(1, value); }
+            get { return nWarningTickRange; }
+            set { nWarningTickRange = Math.Max(1, value); }
         }
 
         private Brush pWarningColor = Brushes.Yellow;
@@ -576,13 +576,13 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
         }
 
 
-        private int nTickRange2 = 25;
+        private int nNormalTickRange = 25;
 
         [Display(Name = "Normal Tick Range", Order = 5, GroupName = "Tick Range")]
         public int TickRange2
         {
-            get { return nTickRange2; }
-            set { nTickRange2 = Math.Max(1, value); }
+            get { return nNormalTickRange; }
+            set { nNormalTickRange = Math.Max(1, value); }
         }
 
         private Brush pNormalColor = Brushes.Green;
@@ -603,13 +603,13 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
         }
 
 
-        private int nTickRange3 = 12;
+        private int nRelaxingTickRange = 12;
 
         [Display(Name = "Relaxing Tick Range", Order = 7, GroupName = "Tick Range")]
         public int TickRange3
         {
-            get { return nTickRange3; }
-            set { nTickRange3 = Math.Max(1, value); }
+            get { return nRelaxingTickRange; }
+            set { nRelaxingTickRange = Math.Max(1, value); }
         }
 
         private Brush pRelaxingColor = Brushes.MediumBlue;
@@ -1525,7 +1525,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                 SCCI = CCI(14);
                 sEMASeries = EMA(800);
                 Wise = WisemanAlligator(13, 8, 5, 8, 5, 3);
-                subtractADVDECL = new NinjaTrader.NinjaScript.Series<double>(this);
+                CloseDifference = new NinjaTrader.NinjaScript.Series<double>(this);
                 BuySellLine = new NinjaTrader.NinjaScript.Series<double>(this);
 
                 sDirectionMomentumLineSeries = Stochastics(7, 14, 3);
@@ -1870,22 +1870,22 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                         // ATR 0.45, the ATR is 45 ticks, which is over 40 but not 50, so the
                         // warning colour is used. The thresholds only work as bands when they are
                         // set in falling order.
-                        if (SATR[0] / TickSize > nTickRange)
+                        if (SATR[0] / TickSize > nExtremeTickRange)
                         {
                             BackBrush = pExtremeRangeColor;
 
                         }
-                        else if (SATR[0] / TickSize > nTickRange1)
+                        else if (SATR[0] / TickSize > nWarningTickRange)
                         {
                             BackBrush = pWarningColor;
 
                         }
-                        else if (SATR[0] / TickSize > nTickRange2)
+                        else if (SATR[0] / TickSize > nNormalTickRange)
                         {
                             BackBrush = pNormalColor;
 
                         }
-                        else if (SATR[0] / TickSize > nTickRange3)
+                        else if (SATR[0] / TickSize > nRelaxingTickRange)
                         {
                             BackBrush = pRelaxingColor;
 
@@ -1896,10 +1896,10 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
 
                         }
                         // Lighten the background
-                        Brush tmpDCE = BackBrush.Clone();
-                        tmpDCE.Opacity = .15;
-                        tmpDCE.Freeze();
-                        BackBrush = tmpDCE;
+                        Brush pLightBackBrush = BackBrush.Clone();
+                        pLightBackBrush.Opacity = .15;
+                        pLightBackBrush.Freeze();
+                        BackBrush = pLightBackBrush;
                     }
 
                     DrawOnPricePanel = false;
@@ -2087,12 +2087,12 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
             // series. On those calls Closes[1] and Closes[2] hold their latest values.
             if (IsFirstTickOfBar && BarsInProgress == 0 && CurrentBars[0] >= 20 && CurrentBars[1] >= 0 && CurrentBars[2] >= 0)
             {
-                subtractADVDECL[0] = Closes[1][0] - Closes[2][0];
+                CloseDifference[0] = Closes[1][0] - Closes[2][0];
                 // When bUseOilChart is true, the chart is not CL and the line is used as is. On a
                 // CL chart the sign is flipped.
                 if (bUseOilChart)
                 {
-                    BuySellLine[0] = EMA(subtractADVDECL, nBuySellActivatorFastPeriod)[0] - EMA(subtractADVDECL, nBuySellActivatorSlowPeriod)[0];
+                    BuySellLine[0] = EMA(CloseDifference, nBuySellActivatorFastPeriod)[0] - EMA(CloseDifference, nBuySellActivatorSlowPeriod)[0];
                     Spread1[0] = BuySellLine[0] * dBuySellMultiplier;
 
                     if (bDisplayBuySellLine)
@@ -2113,7 +2113,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                 }
                 else
                 {//non-oil
-                    BuySellLine[0] = -1 * (EMA(subtractADVDECL, nBuySellActivatorFastPeriod)[0] - EMA(subtractADVDECL, nBuySellActivatorSlowPeriod)[0]);
+                    BuySellLine[0] = -1 * (EMA(CloseDifference, nBuySellActivatorFastPeriod)[0] - EMA(CloseDifference, nBuySellActivatorSlowPeriod)[0]);
                     Spread1[0] = BuySellLine[0] * dBuySellMultiplier;
                     if (bDisplayBuySellLine)
                     {
