@@ -809,9 +809,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
             int nSlopePeriod = 10;
 
             double dSlope = (dY0 - dY1) / dTickSize;
-            double dAngle = Math.Atan2(dSlope, nSlopePeriod) * 180 / Math.PI;
-
-            return dAngle;
+            return Math.Atan2(dSlope, nSlopePeriod) * 180 / Math.PI;
         }
 
         private bool bDisplayCandleColors = true;
@@ -1216,7 +1214,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
         /// brush stored under figure.Color. The name must be a key in dxmBrushes, or the indexer
         /// throws.
         /// </summary>
-        private void DrawFigure(GalleTro.SharpDXFigure figure)
+        private void DrawFigure(SharpDXFigure figure)
         {
 
             SharpDX.Direct2D1.PathGeometry geo = new SharpDX.Direct2D1.PathGeometry(Core.Globals.D2DFactory);
@@ -1969,8 +1967,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                 if (BarsInProgress == 0)
                 {
                     // The EMA gap is multiplied by about 2.3, a fixed factor of 6.9012.../3.
-                    double tmpCalc4 = (EMA(10)[0] - EMA(50)[0]) * 6.901217861975643 / 3;
-                    MajorTrend[0] = tmpCalc4;
+                    MajorTrend[0] = (EMA(10)[0] - EMA(50)[0]) * 6.901217861975643 / 3;
 
                     if (bDisplayCandleColors)
                     {
@@ -2017,7 +2014,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                     if (CurrentBar > 11)
                     {
 
-                        double dAngle = GetAngle(tmpCalc4, MajorTrend[1], TickSize);
+                        double dAngle = GetAngle(MajorTrend[0], MajorTrend[1], TickSize);
 
                         // A change of more than about 3.6 ticks per bar gives more than 20
                         // degrees, since tan(20°) × 10 ≈ 3.64. A change of more than about 1.76
@@ -2168,7 +2165,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                 {
                     if (bBuySellActivatorDisplayDiamond)
                     {
-                        Draw.Diamond(this, ("BSACT" + CurrentBar.ToString()), false, Time[0], High[0] + (1 * TickSize), pBuySellActivatorSellColor, true);
+                        Draw.Diamond(this, ("BSACT" + CurrentBar.ToString()), false, Time[0], High[0] + TickSize, pBuySellActivatorSellColor, true);
                     }
                     nBuySellActivatorHitCount = nBuySellActivatorHitCount + 1;
                     if (bUseBuySellActivationSoundAlert)
@@ -2182,7 +2179,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                 {
                     if (bBuySellActivatorDisplayDiamond)
                     {
-                        Draw.Diamond(this, ("BSACT" + CurrentBar.ToString()), false, Time[0], Low[0] - (1 * TickSize), pBuySellActivatorBuyColor, true);
+                        Draw.Diamond(this, ("BSACT" + CurrentBar.ToString()), false, Time[0], Low[0] - TickSize, pBuySellActivatorBuyColor, true);
                     }
                     nBuySellActivatorHitCount = nBuySellActivatorHitCount + 1;
                     if (bUseBuySellActivationSoundAlert)
@@ -2329,7 +2326,6 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
         private SharpDX.Vector2 FindIntersection(SharpDX.Vector2 p1, SharpDX.Vector2 p2,
             SharpDX.Vector2 p3, SharpDX.Vector2 p4)
         {
-            SharpDX.Vector2 intersection = new SharpDX.Vector2();
             float px1 = p1.X; float py1 = p1.Y;
             float px2 = p2.X; float py2 = p2.Y;
             float px3 = p3.X; float py3 = p3.Y;
@@ -2346,8 +2342,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
             // (5,5).
             float ua = ((px1 - px3) * k3 + (py3 - py1) * k4) / denominator;
 
-            intersection = new SharpDX.Vector2(px1 + (px2 - px1) * ua, py1 + (py2 - py1) * ua);
-            return intersection;
+            return new SharpDX.Vector2(px1 + (px2 - px1) * ua, py1 + (py2 - py1) * ua);
         }
     }
 }
