@@ -123,8 +123,8 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
 
         private double d5MA;
         private double dBarHeight;
-        private int nCurrentBar;
-        private int nCurrentVerticalBar;
+        private int nLastPeakBar;
+        private int nLastCrossingBar;
 
         private SMA sma;
         private ATR SATR;
@@ -1617,16 +1617,16 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                     if (Range1[0] > 0 && Range1[1] < 0)
                     {
                         Draw.HorizontalLine(this, "LowerLastRangeLine", dBarHeight, pPreviousWilliamsMaxRangeColor, DashStyleHelper.Solid, nPreviousWilliamsLineWidth, false);
-                        nCurrentBar = CurrentBar;
-                        nCurrentVerticalBar = CurrentBar;
+                        nLastPeakBar = CurrentBar;
+                        nLastCrossingBar = CurrentBar;
                         dBarHeight = 0;
                     }
 
                     if (Range1[0] < 0 && Range1[1] > 0)
                     {
                         Draw.HorizontalLine(this, "UpperLastRangeLine", dBarHeight, pPreviousWilliamsMaxRangeColor, DashStyleHelper.Solid, nPreviousWilliamsLineWidth, false);
-                        nCurrentBar = CurrentBar;
-                        nCurrentVerticalBar = CurrentBar;
+                        nLastPeakBar = CurrentBar;
+                        nLastCrossingBar = CurrentBar;
                         dBarHeight = 0;
                     }
 
@@ -1635,8 +1635,8 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                     {
 
                         // A new extreme on the positive side. dBarHeight holds the running peak
-                        // since the last crossing, and nCurrentBar marks the bar of that peak, so
-                        // CurrentBar - nCurrentBar points back to it for recolouring.
+                        // since the last crossing, and nLastPeakBar marks the bar of that peak, so
+                        // CurrentBar - nLastPeakBar points back to it for recolouring.
                         if (Range1[0] > dBarHeight)
                         {
                             dBarHeight = Range1[0];
@@ -1644,7 +1644,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                             // we have high energy
                             if (SCCI[1] > 100)
                             {
-                                PlotBrushes[0][CurrentBar - nCurrentBar] = pWilliamsEnergyColor;
+                                PlotBrushes[0][CurrentBar - nLastPeakBar] = pWilliamsEnergyColor;
                                 if (bDisplayHighEnergyColorBars)
                                 {
                                     BarBrushes[1] = pWilliamsEnergyColor;
@@ -1655,7 +1655,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                             }
                             else
                             {
-                                PlotBrushes[0][CurrentBar - nCurrentBar] = pWilliamsUpColor;
+                                PlotBrushes[0][CurrentBar - nLastPeakBar] = pWilliamsUpColor;
                                 bCCIBox1Color = false;
                             }
 
@@ -1673,18 +1673,18 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                                 // The tag uses the bar of the last crossing. Every later peak in
                                 // the same swing therefore moves one vertical line instead of
                                 // adding more lines.
-                                Draw.VerticalLine(this, "WillVert" + nCurrentVerticalBar.ToString(), Time[0], pWilliamsMaxRangeColor);
+                                Draw.VerticalLine(this, "WillVert" + nLastCrossingBar.ToString(), Time[0], pWilliamsMaxRangeColor);
                                 DrawOnPricePanel = false;
                             }
                             Draw.HorizontalLine(this, "UpperRangeLine", dBarHeight, pWilliamsMaxRangeColor, DashStyleHelper.Solid, nPreviousWilliamsLineWidth, false);
                             dUpperCrossoverLine = dBarHeight;
-                            nCurrentBar = CurrentBar;
+                            nLastPeakBar = CurrentBar;
                         }
                         else
                         {
                             if (SCCI[1] > 100)
                             {
-                                PlotBrushes[0][CurrentBar - nCurrentBar] = pWilliamsHighMaxEnergyColor;
+                                PlotBrushes[0][CurrentBar - nLastPeakBar] = pWilliamsHighMaxEnergyColor;
                                 bHighMomentum = true;
                                 bCCIBox1Color = true;
                             }
@@ -1723,7 +1723,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                             // we have high energy
                             if (SCCI[1] < -100)
                             {
-                                PlotBrushes[0][CurrentBar - nCurrentBar] = pWilliamsEnergyColor;
+                                PlotBrushes[0][CurrentBar - nLastPeakBar] = pWilliamsEnergyColor;
                                 PlotBrushes[0][0] = pWilliamsEnergyColor;
                                 if (bDisplayHighEnergyColorBars)
                                 {
@@ -1734,17 +1734,17 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                             }
                             else
                             {
-                                PlotBrushes[0][CurrentBar - nCurrentBar] = pWilliamsDownColor;
+                                PlotBrushes[0][CurrentBar - nLastPeakBar] = pWilliamsDownColor;
                                 bCCIBox1Color = false;
                             }
 
                             PlotBrushes[0][0] = pWilliamsMaxRangeColor;
 
-                            nCurrentBar = CurrentBar;
+                            nLastPeakBar = CurrentBar;
                             if (bDisplayPeakLines)
                             {
                                 DrawOnPricePanel = true;
-                                Draw.VerticalLine(this, "WillVert" + nCurrentVerticalBar.ToString(), Time[0], pWilliamsMaxRangeColor);
+                                Draw.VerticalLine(this, "WillVert" + nLastCrossingBar.ToString(), Time[0], pWilliamsMaxRangeColor);
                                 DrawOnPricePanel = false;
                             }
                             Draw.HorizontalLine(this, "LowerRangeLine", dBarHeight, pWilliamsMaxRangeColor, DashStyleHelper.Solid, nPreviousWilliamsLineWidth, false);
@@ -1754,7 +1754,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                         {
                             if (SCCI[1] < -100)
                             {
-                                PlotBrushes[0][CurrentBar - nCurrentBar] = pWilliamsHighMaxEnergyColor;
+                                PlotBrushes[0][CurrentBar - nLastPeakBar] = pWilliamsHighMaxEnergyColor;
                                 bHighMomentum = true;
                                 bCCIBox1Color = true;
                             }
